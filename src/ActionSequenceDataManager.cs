@@ -19,7 +19,9 @@ public class ActionSequenceDataManager {
     }
 }
 
+[System.Serializable]
 public class ActionData {
+    public int lastTriggerParam;
     public int typeId;
     public Vector3 endVal;
     public float duration;

@@ -91,7 +91,7 @@ public class Boss : Soldier
             {
                 // Keeps the same end point but shortens the remaining time so the move still ends
                 // on schedule.
-                _curTween.ChangeEndValue(_curAction.endVal, resTime, false);
+                _curTween.ChangeEndValue(_curAction.endVal, resTime, true);
             }
             else
             {

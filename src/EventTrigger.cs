@@ -6,7 +6,7 @@ public class EventTrigger : MonoBehaviour
 
     int _lastIdx = -99999;
 
-    public void trigger(Action action, int status)
+    public void trigger(ActionData action, int status)
     {
         if (isPlayed)
             return;

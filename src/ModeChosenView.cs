@@ -70,7 +70,7 @@ public class ModeChosenView : MonoBehaviour
     {
         if (!touchEnbale) return;
 
-        if (onChosen != null) onChosen(Mode.Story);
+        if (onChosen != null) onChosen(Mode.classic);
 
         GameManager.instance.audioController.play(GameManager.instance.setting.btnAudio);
     }

@@ -10,8 +10,7 @@ public class RandomActionSequence : ActionSequence
     {
         for(int i = 0; i < roleData.Length; i++)
         {        
-            // Hp equals the random scene count itself, so it rises by one per scene.
-            roleData[i].hp = GameManager.instance.randomSceneCount;
+            roleData[i].hp = (int)(roleData[i].BasicHP * (1 + roleData[i].hpIncreaseRate * _sceneRoleCount));
             roleData[i].speed =  roleData[i].basicSpeed * (1 + roleData[i].speedIncreaseRate * _sceneRoleCount);
             roleData[i].idleTime = roleData[i].basicIdleTime * (1 + roleData[i].idleTimeIncreaseRate * _sceneRoleCount);
         }

@@ -109,7 +109,7 @@ public class RandomView : MonoBehaviour
     {
         if (this._touchEnable == false)
             return;
-        AppLoaderModule.instance.loadScene ("openning");
+        AppLoaderModule.instance.loadScene (Config.SceneName.Openning.ToString());
         // Touch is disabled after the load request, so further taps do not start another load.
         _touchEnable = false;
     }

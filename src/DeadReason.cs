@@ -1,0 +1,10 @@
+/// <summary>
+/// Why the player was hurt.
+/// </summary>
+public enum DeadReason
+{
+    Attack,
+    Hostage,
+    ThrowStuff,
+    WarningBomb
+}

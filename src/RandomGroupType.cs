@@ -1,0 +1,6 @@
+/// <summary>
+/// The kind of a RandomPointGroup.
+/// </summary>
+public enum RandomGroupType
+{
+}

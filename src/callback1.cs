@@ -1,0 +1,4 @@
+namespace common
+{
+    public delegate void callback1<T>(T arg);
+}
