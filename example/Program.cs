@@ -1,4 +1,5 @@
-// The start: does the engine's part for the game's first minute: the menu, Play, the loading and the first level.
+// The start: does the engine's part for the game's first minute: the menu, Play, the loading and the first level,
+// played through by tapping each soldier.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,10 +50,12 @@ public static class Program
         Console.WriteLine("[level] scene " + SceneManager.GetActiveScene().name);
 
         SceneTitle title = GameManager.instance.mainUI.sceneTitle;
+        SuccessView success = GameManager.instance.mainUI.successView;
         var seen = new HashSet<Soldier>();
         string lastTitle = null, printed = null;
         int step = -1;
-        for (int frame = 0; frame < 60 * 8; frame++)
+        // Until the success view has shown its result and its next button.
+        for (int frame = 0; frame < 60 * 20 && !(success.gameObject.activeSelf && success.nextBtn.alpha >= 1); frame++)
         {
             EngineHost.Step();
             string t = title.titleText.text + " / " + title.titleText2.text;
@@ -62,7 +65,7 @@ public static class Program
                 Console.WriteLine("[title] " + (printed = t));
             }
             lastTitle = t;
-            if (level.actionIdx != step)
+            if (level.actionIdx != step && level.actionIdx < level._actionList.Count)
             {
                 step = level.actionIdx;
                 Console.WriteLine("[step] " + step + ", camera to z " + level._actionList[step].endVal.z);
@@ -74,16 +77,28 @@ public static class Program
                     Vector3 p = s.transform.position;
                     Console.WriteLine("[soldier] " + s.name + " in at (" + p.x + ", " + p.y + ", " + p.z + "), hp " + s.hp);
                 }
-            }
-            if (GameManager.instance.mainUI.rewindView.gameObject.activeSelf)
-            {
-                Console.WriteLine("[hit] the player is hit at " + Time.timeSinceLevelLoad.ToString("0.0") + " s: "
-                    + GameManager.instance.mainUI.rewindView.title.text + ", continue for " + GameManager.instance.mainUI.rewindView.costTxt.text);
-                break;
+                if (s.isAllowedHurt())
+                {
+                    Shoot(s);
+                }
             }
         }
+        Console.WriteLine("[success] level " + success.levelName.text + ": time " + success.timeTfs[0].text + ", combo "
+            + success.comboTfs[0].text + ", score " + success.scoreTfs[0].text + ", coins " + success.coin.scoreTxt.text + ", " + success.BestTf.text);
         if (!keep) File.Delete(PlayerPrefs.path);
         Console.WriteLine("[end]");
         return 0;
+    }
+
+    /// <summary>
+    /// Taps the middle of the soldier's collider on the screen for one frame, as a player would.
+    /// </summary>
+    static void Shoot(Soldier s)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(s.transform.TransformPoint(s.GetComponent<BoxCollider>().center));
+        int hp = s.hp, coins = GameManager.instance.setting.myCoin;
+        Pointer.Tap(p);
+        Console.WriteLine("[shot] at (" + p.x.ToString("0") + ", " + p.y.ToString("0") + "): " + s.name + " hit for " + (hp - s.hp)
+            + (s.alive ? ", hp " + s.hp : ", killed, coins " + GameManager.instance.setting.myCoin + " (+" + (GameManager.instance.setting.myCoin - coins) + ")"));
     }
 }

@@ -29,6 +29,7 @@ public static class Scenes
         });
         var audio = EngineHost.Create<AudioController>();
         audio.audioPrefab.gameObject.AddComponent<AudioSource>();
+        audio.bgMusic.loop = audio.backUpBgMusic.loop = true;
         EngineHost.Create<BackgroundTimeCount>();
         EngineHost.Create<GunSetting>();
         EngineHost.Create<PopUpBox>();
@@ -326,7 +327,18 @@ public static class Scenes
         UI<HeadFactory>(null, null, h =>
         {
             Drop(h.barPrefab, h.hostageHead, h.bulletSupply, h.slowSupply);
-            h.barPrefab = Rect(UI<SoldierBar>(Prefabs, "bar"));
+            h.barPrefab = Rect(UI<SoldierBar>(Prefabs, "bar", b =>
+            {
+                // SoldierBar moves its bar and fades its cg: both sit on the bar's own object, with the fill and text under it.
+                Bar bar = b.gameObject.AddComponent<Bar>();
+                bar.fill = b.bar.fill;
+                bar.txt = b.bar.txt;
+                bar.fill.transform.SetParent(b.transform, false);
+                bar.txt.transform.SetParent(b.transform, false);
+                Drop(b.bar, b.cg);
+                b.bar = bar;
+                b.cg = b.gameObject.AddComponent<CanvasGroup>();
+            }));
             h.hostageHead = Rect(UI<HostageHead>(Prefabs, "hostageHead"));
             h.bulletSupply = Rect(UI<HostageHead>(Prefabs, "bulletSupply"));
             h.slowSupply = Rect(UI<HostageHead>(Prefabs, "slowSupply"));

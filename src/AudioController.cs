@@ -160,7 +160,7 @@ public class AudioController : MonoBehaviour
             _curTween.Kill();
         }
         bgMusic.Play();
-        _curTween = DOTween.To(() => bgMusic.volume, x => bgMusic.volume = x, 1, time).OnComplete(() => {
+        _curTween = DOTween.To(() => bgMusic.volume, x => bgMusic.volume = x, _globalVol, time).OnComplete(() => {
             _curTween = null;
         });
     }

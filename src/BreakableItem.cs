@@ -27,12 +27,15 @@ public class BreakableItem : MonoBehaviour
     public List<Transform> wounds = new List<Transform>();
 
     /// <summary>
-    /// Reused after its first set-up (go is set then), the item is whole again.
+    /// The first enable keeps the item's hp and renderer; enabled again (as from a pool), the item
+    /// is whole again.
     /// </summary>
     protected void OnEnable()
     {
-        if (go == null)
+        if (_renderer == null)
         {
+            _renderer = GetComponent<SpriteRenderer>();
+            _initHp = hp;
             return;
         }
         hp = _initHp;

@@ -436,9 +436,16 @@ public class GameManager
         mainUI.successView.show(time, _maxCombo, _score, oldTime, oldCombo, oldScore, _moneyBefore, nextScene);
     }
 
+    /// <summary>
+    /// A pause over another (the pause view while the analyse scan holds the level) keeps the speed
+    /// from before the first, which resume gives back.
+    /// </summary>
     public void pause()
     {
-        _timeScaleBeforePause = Time.timeScale;
+        if (Time.timeScale > 0)
+        {
+            _timeScaleBeforePause = Time.timeScale;
+        }
         Time.timeScale = 0;
     }
 

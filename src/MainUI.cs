@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level's UI: the views that the level flow opens, and the line a drama or a role talks.
+/// The level's UI: the views that the level flow opens, the line a drama or a role talks, and the
+/// player's shots.
 /// </summary>
 public class MainUI : MonoBehaviour
 {
@@ -24,6 +25,52 @@ public class MainUI : MonoBehaviour
     void Awake()
     {
         GameManager.instance.mainUI = this;
+    }
+
+    /// <summary>
+    /// A tap shoots while the level plays and the game is not paused.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0) && GameManager.instance.curStatus == GameManager.GameStatus.play && Time.timeScale > 0)
+        {
+            shoot();
+        }
+    }
+
+    /// <summary>
+    /// The equipped gun hits, with its power, what the ray through the tap meets first within its
+    /// range: a soldier on the collider's object or above it (a boss through the part hit), a
+    /// thrown stuff or a breakable item.
+    /// </summary>
+    private void shoot()
+    {
+        GameManager gm = GameManager.instance;
+        gm.audioController.play(gm.setting.shootAudio);
+        Gun gun = gm.gunSetting.getGunById(gm.gunSetting.equipedGunId);
+        RaycastHit hit;
+        if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, gun.range))
+        {
+            return;
+        }
+        Soldier soldier = hit.transform.GetComponentInParent<Soldier>();
+        ThrowStuff stuff = hit.transform.GetComponent<ThrowStuff>();
+        BreakableItem item = hit.transform.GetComponent<BreakableItem>();
+        if (soldier != null)
+        {
+            if (soldier.isAllowedHurt() && soldier.hurt(gun.power, hit.transform))
+            {
+                HurtInfoModule.instance.show(gun.power.ToString());
+            }
+        }
+        else if (stuff != null)
+        {
+            stuff.onHit(hit, gun.power);
+        }
+        else if (item != null)
+        {
+            item.onAttack(hit, gun.power);
+        }
     }
 
     public void talk(string txt)

@@ -162,6 +162,7 @@ public class Soldier : MonoBehaviour, IPlayBack {
     protected virtual void finalShow() {
         GameManager.instance.onNewSoldierFog(go);
         head = HeadFactory.instance.getHead(this, _headType);
+        resetHeadPos();
         showAni();
         if(!isForGuide)
             setTouchable(true);

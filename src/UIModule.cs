@@ -4,8 +4,8 @@ namespace common
 {
     /// <summary>
     /// The UI's size in UI units and its scale to screen pixels (screen pixels = UI units * scale).
-    /// The UI is laid out for 1920x1080 and scaled to match the screen's height, so actualHeight is
-    /// always 1080 and actualWidth follows the screen's aspect.
+    /// The UI is laid out 1024 wide and scaled to match the screen's width, so actualWidth is
+    /// always 1024 and actualHeight follows the screen's aspect.
     /// </summary>
     public class UIModule
     {
@@ -13,17 +13,17 @@ namespace common
 
         public float scale
         {
-            get { return Screen.height / 1080f; }
+            get { return Screen.width / 1024f; }
         }
 
         public float actualHeight
         {
-            get { return 1080; }
+            get { return Screen.height / scale; }
         }
 
         public float actualWidth
         {
-            get { return Screen.width / scale; }
+            get { return 1024; }
         }
     }
 }

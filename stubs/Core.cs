@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Time, Debug, Screen, Input, Application, Random, LayerMask.
+// Stand-in for the Unity engine: Time, Debug, Screen, Input (the mouse), Application, Random, LayerMask.
 using System;
 
 namespace UnityEngine
@@ -27,6 +27,11 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public static class Screen
     {
         public static int width = 1136, height = 640;
@@ -35,6 +40,9 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
+        internal static bool down;
+        // True for the one frame in which the host taps the screen (Pointer.Tap at a screen point); it has no other button.
+        public static bool GetMouseButtonDown(int button) => button == 0 && down;
     }
 
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }

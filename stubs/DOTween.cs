@@ -105,10 +105,12 @@ namespace DG.Tweening
             onComplete?.Invoke();
         }
 
-        // DOTween's safe mode: a getter or setter that fails (its target gone) kills the tween.
+        // DOTween's safe mode: a getter or setter that fails kills the tween; one whose target is gone (destroyed with its
+        // scene) dies without a word, as a shortcut's does.
         bool Safe(Action a)
         {
             try { a(); }
+            catch (MissingReferenceException) { active = false; }
             catch (Exception e) { Debug.Log("DOTween: tween killed, " + e.Message); active = false; }
             return active;
         }

@@ -15,6 +15,8 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object x ? this == x : o == null && !Alive(this);
         public override int GetHashCode() => id;
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
+        // As Unity: what a destroyed object holds on the engine's side can no longer be used (the members that call it).
+        internal void Check() { if (destroyed) throw new MissingReferenceException($"The object of type '{GetType().Name}' has been destroyed but you are still trying to access it."); }
         public static bool operator ==(Object a, Object b) => Alive(a) ? Alive(b) && ReferenceEquals(a, b) : !Alive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);

@@ -1,4 +1,5 @@
-// Stand-in for the pointer input of Unity's EventSystem (host API): the host presses, releases, clicks and drags an object.
+// Stand-in for the pointer input of Unity's EventSystem (host API): the host presses, releases, clicks and drags an object,
+// or taps a point of the screen.
 using System;
 using UnityEngine.UI;
 
@@ -34,6 +35,15 @@ namespace UnityEngine.EventSystems
         }
 
         public static void Tap(GameObject go) { Down(go); Up(go); Click(go); }
+
+        // Taps the screen at a point for one frame, which it runs: Input.GetMouseButtonDown(0) is true in it.
+        public static void Tap(Vector2 screenPoint)
+        {
+            Input.mousePosition = screenPoint;
+            Input.down = true;
+            try { EngineHost.Step(); }
+            finally { Input.down = false; }
+        }
 
         // Moves a held pointer by delta over go: the first move begins the drag on go's drag handler, Up ends it.
         public static void Drag(GameObject go, Vector2 delta)

@@ -77,7 +77,7 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
+        public Color color { get { Check(); return m_Color; } set { Check(); m_Color = value; } }
         // The world box around the sprite's corners placed by the transform.
         public override Bounds bounds
         {
@@ -118,5 +118,12 @@ namespace UnityEngine
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+        // The ray from the camera through a screen point: the inverse of WorldToScreenPoint.
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            var l = new Vector3((p.x / Screen.width - 0.5f) * 2 * h * Screen.width / Screen.height, (p.y / Screen.height - 0.5f) * 2 * h, 1);
+            return new Ray(transform.position, transform.rotation * l);
+        }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the Vungle ad service: an ad is always available and plays as an empty ad that starts and ends at once,
-// as a completed view.
+// Stand-in for the Vungle ad service: an ad is always available and plays as an empty ad that starts at once and ends,
+// as a completed view, on the next frame the host runs.
 using System;
+using UnityEngine;
 
 public static class Vungle
 {
@@ -13,6 +14,14 @@ public static class Vungle
     public static void playAd()
     {
         onAdStartedEvent?.Invoke();
-        onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true });
+        int started = Time.frameCount;
+        Action end = null;
+        end = () =>
+        {
+            if (Time.frameCount == started) return;
+            EngineHost.frame -= end;
+            onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true });
+        };
+        EngineHost.frame += end;
     }
 }

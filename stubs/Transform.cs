@@ -75,8 +75,8 @@ namespace UnityEngine
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
+        public Vector2 sizeDelta { get { Check(); return m_SizeDelta; } set { Check(); m_SizeDelta = value; } }
+        public Vector2 anchoredPosition { get { Check(); return m_AnchoredPosition; } set { Check(); m_AnchoredPosition = value; } }
         Rect ParentRect => m_Parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
         // The anchor reference point in the parent's space: the pivot's place between the anchors.
         Vector2 AnchorRef { get { var r = ParentRect; return r.position + Vector2.Scale(r.size, m_AnchorMin + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot)); } }

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         [SerializeField] float m_Alpha = 1;
         [SerializeField] bool m_Interactable = true, m_BlocksRaycasts = true;
-        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public float alpha { get { Check(); return m_Alpha; } set { Check(); m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
@@ -24,10 +24,10 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
-        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual Color color { get { Check(); return m_Color; } set { Check(); m_Color = value; } }
         public virtual Material material { get => m_Material; set => m_Material = value; }
         public bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public RectTransform rectTransform => GetComponent<RectTransform>();
+        public RectTransform rectTransform { get { Check(); return GetComponent<RectTransform>(); } }
     }
 
     public class Text : Graphic
@@ -67,7 +67,7 @@ namespace UnityEngine.UI
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+        public float fillAmount { get { Check(); return m_FillAmount; } set { Check(); m_FillAmount = Mathf.Clamp01(value); } }
     }
 
     [RequireComponent(typeof(RectTransform))]

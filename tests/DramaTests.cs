@@ -108,6 +108,16 @@ public class DramaTests : GameTest
         d.StopAudio(0);
         Assert.Single(Playing());
         Assert.True(Playing()[0].loop);
+
+        // Music silenced in the settings stays silent when a drama stops and recovers it.
+        AudioController a = GameManager.instance.audioController;
+        a.onClickMusicBtn();
+        d.stopBgMusic();
+        Run(0.5f);
+        d.recoverBgMusic();
+        Run(0.5f);
+        Assert.True(a.bgMusic.isPlaying);
+        Assert.Equal(0, a.bgMusic.volume);
     }
 
     [Fact]
@@ -261,17 +271,18 @@ public class DramaTests : GameTest
         var m = Mask();
         var el = new GameObject("btn").AddComponent<RectTransform>();
         el.sizeDelta = new Vector2(100, 50);
+        el.anchoredPosition = new Vector2(200, 0);
         m.draw(el, "Tap to reload");
         EngineHost.Step();
-        float w = common.UIModule.instance.actualWidth, s = common.UIModule.instance.scale;
-        Assert.Equal(new Vector2(w, 1080), m.GetComponent<RectTransform>().sizeDelta);
+        float w = common.UIModule.instance.actualWidth, h = common.UIModule.instance.actualHeight, s = common.UIModule.instance.scale;
+        Assert.Equal(new Vector2(w, h), m.GetComponent<RectTransform>().sizeDelta);
         Assert.True(m.gameObject.activeSelf && m.cg.alpha == 1);
         Assert.Equal("Tap to reload", m.guideTxt.text);
         Assert.Equal(new Vector2(116, 66), m.box.sizeDelta);
-        Assert.Equal(w / 2, m.box.anchoredPosition.x, 2);
-        Assert.Equal(540, m.box.anchoredPosition.y, 2);
-        Assert.Equal(w * 1080 - 116 * 66, m.masks.Sum(r => r.sizeDelta.x * r.sizeDelta.y), 0);
-        Assert.True(m.guideTxt.GetComponent<RectTransform>().anchoredPosition.x < w / 2 - 58);
+        Assert.Equal(w / 2 + 200, m.box.anchoredPosition.x, 2);
+        Assert.Equal(h / 2, m.box.anchoredPosition.y, 2);
+        Assert.Equal(w * h - 116 * 66, m.masks.Sum(r => r.sizeDelta.x * r.sizeDelta.y), 0);
+        Assert.True(m.guideTxt.GetComponent<RectTransform>().anchoredPosition.x < w / 2 + 200 - 58);
 
         var item = EngineHost.Create<SupplyFloatItem>();
         item.transform.position = new Vector3(-8, 0, 20);

@@ -83,6 +83,7 @@ public class LevelFlowTests : GameTest
         Assert.Equal("200", rewind.costTxt.text);
 
         rewind.onClickVideo();
+        EngineHost.Step();
         Assert.False(rewind.content.activeSelf);
         Assert.True(rewind.playBtn.activeSelf);
         Assert.True(gm.useVideo);
@@ -171,6 +172,13 @@ public class LevelFlowTests : GameTest
         Assert.Equal(GameManager.SLOW_SCALE, Time.timeScale);
         Run(0.2f);
         Assert.NotEqual(x, s.localPosition.x);
+
+        // Paused over the analyse scan, the level gets back the speed from before the first pause.
+        gm.anlayse(s.GetComponent<Soldier>());
+        pv.show();
+        pv.onClickPlay();
+        gm.hideAnalyse();
+        Assert.Equal(GameManager.SLOW_SCALE, Time.timeScale);
 
         pv.show();
         pv.onclickRefresh();

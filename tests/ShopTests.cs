@@ -29,6 +29,7 @@ public class ShopTests : GameTest
 
     static ShopView Shop()
     {
+        _ = common.DataManager.instance; // the menu has loaded the texts
         var v = EngineHost.Create<ShopView>();
         v.gameObject.AddComponent<RectTransform>();
         v.root = v.scroll.scroll.content;
@@ -140,6 +141,10 @@ public class ShopTests : GameTest
         Assert.Equal(-300, v.scroll.scroll.content.anchoredPosition.x, 1);
         Assert.Equal("Slow Time", v.title.text);
         Assert.True(v.buyButton.activeSelf);
+        // A flick past the last upgrade stops on it.
+        Swipe(v.scroll.scroll.gameObject, -1500);
+        Assert.Equal(-600, v.scroll.scroll.content.anchoredPosition.x, 1);
+        Assert.Equal("Combo Time", v.title.text);
         Restart();
         Scenes.Basics();
         Assert.Equal(1, UpgradesSetting.instance.getSettingLevelByEnum(UpgradesData.UpgradeType.bullet));
@@ -288,8 +293,10 @@ public class ShopTests : GameTest
         Assert.Equal(1300, PlayerPrefs.GetInt(Config.CACHE_MY_COIN));
         Assert.Equal("You got <color=yellow>1300</color> coins!", ProBoxModule.instance.proText.text);
         c.onClickVideo();
+        EngineHost.Step();
         Assert.Equal(1330, s.myCoin);
         c.onClickVideo();
+        EngineHost.Step();
         Assert.Equal(1330, s.myCoin);
     }
 
@@ -299,13 +306,14 @@ public class ShopTests : GameTest
         var s = Scenes.Basics();
         var c = EngineHost.Create<BuyCoinView>();
         Run(0.1f);
-        for (int i = 0; i < 4; i++) { c.onClickVideo(); EngineHost.Run(300, 10); }
+        for (int i = 0; i < 4; i++) { c.onClickVideo(); EngineHost.Step(); EngineHost.Run(300, 10); }
         Assert.Equal(90, s.myCoin);
         Assert.Equal(0, BackgroundTimeCount.instance.videoAvailableTime);
         c.onClickVideo();
         Assert.Equal(Doc(22), ProBoxModule.instance.proText.text);
         EngineHost.Run(BackgroundTimeCount.day, 3600);
         c.onClickVideo();
+        EngineHost.Step();
         Assert.Equal(120, s.myCoin);
     }
 

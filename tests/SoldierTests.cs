@@ -9,6 +9,7 @@ public class SoldierTests : GameTest
     static GameManager gm => GameManager.instance;
     static bool RewindOpen => gm.mainUI.rewindView.gameObject.activeSelf;
     static float W => common.UIModule.instance.actualWidth;
+    static float H => common.UIModule.instance.actualHeight;
     static Transform List(ActionSequence seq) => seq._actionList[0].soldierList;
 
     /// <summary>A one-step level whose soldier (10 ahead of the camera) plays the given script.</summary>
@@ -37,7 +38,7 @@ public class SoldierTests : GameTest
         Assert.Equal(RoleActions.idle, s.ani.curAction);
         Vector3 vp = Camera.main.WorldToViewportPoint(s.getHeadPos());
         Assert.Equal(vp.x * W, rt.anchoredPosition.x, 1);
-        Assert.Equal(vp.y * 1080, rt.anchoredPosition.y, 1);
+        Assert.Equal(vp.y * H, rt.anchoredPosition.y, 1);
         Run(1.95f);
         Assert.Equal(RoleActions.attack, s.ani.curAction);
         Assert.False(RewindOpen);
@@ -56,6 +57,33 @@ public class SoldierTests : GameTest
         Run(2);
         Assert.Equal(-3, s.transform.localPosition.x, 3);
         Assert.Equal(RoleActions.idle, s.ani.curAction);
+    }
+
+    [Fact]
+    public void ATapShootsTheSoldierUnderItWithTheEquippedGunWithinItsRange()
+    {
+        Transform list = List(Scenes.Level(1, 0));
+        Soldier near = Scenes.Soldier(list, new Vector3(-2, 0, 15), 10, AttackType.normal, null, Act(Op.pause, 10));
+        Soldier far = Scenes.Soldier(list, new Vector3(2, 0, 70), 10, AttackType.normal, null, Act(Op.pause, 10));
+        gm.gunSetting.equipedGunId = 1; // power 6, range 60
+        Run(0.6f);
+        Vector3 At(Soldier s) => Camera.main.WorldToScreenPoint(s.transform.TransformPoint(s.GetComponent<BoxCollider>().center));
+        UnityEngine.EventSystems.Pointer.Tap(At(near));
+        Assert.Equal(4, near.hp);
+        Assert.Equal("6", HurtInfoModule.instance.hurtRoot.GetComponentInChildren<HurtText>().txt.text);
+        gm.pause();
+        UnityEngine.EventSystems.Pointer.Tap(At(near));
+        Assert.Equal(4, near.hp);
+        gm.resume();
+        UnityEngine.EventSystems.Pointer.Tap(At(near));
+        Assert.False(near.alive);
+        Assert.Equal(1, gm.setting.myCoin);
+        Run(1);
+
+        UnityEngine.EventSystems.Pointer.Tap(At(far));
+        UnityEngine.EventSystems.Pointer.Tap(At(near) - new Vector3(0, 200, 0));
+        Assert.Equal(10, far.hp);
+        Assert.Empty(HurtInfoModule.instance.hurtRoot.GetComponentsInChildren<HurtText>());
     }
 
     [Fact]
@@ -143,7 +171,7 @@ public class SoldierTests : GameTest
         Bounds b = target.bounds;
         Vector3 vp = Camera.main.WorldToViewportPoint(b.center + new Vector3(0, b.extents.y, 0));
         Assert.Equal(W * (vp.x - 0.5f), f.rectTf.anchoredPosition.x, 1);
-        Assert.Equal(1080 * (vp.y - 0.5f), f.rectTf.anchoredPosition.y, 1);
+        Assert.Equal(H * (vp.y - 0.5f), f.rectTf.anchoredPosition.y, 1);
         Vector2 kept = f.rectTf.anchoredPosition;
         target.gameObject.SetActive(false);
         Run(0.5f);
