@@ -23,7 +23,6 @@ public static class Scenes
             g.bulletsCount = new[] { 6, 12, 30 };
             g.comboStage = new[] { 5, 10, 20 };
             g.comboBonus = 10;
-            g.comboBonusTime = 2;
             g.rewindConsume = 50;
             g.videoCoin = 30;
         });
@@ -314,7 +313,7 @@ public static class Scenes
         Basics();
         Make<PrefabSetting>(null, null, p =>
         {
-            Drop(p.throwStuff, p.woundOnEnemy);
+            Drop(p.throwStuff, p.woundOnEnemy, p.woundOnItem);
             p.throwStuff = Stuff();
             p.woundOnEnemy = Make<WoundOnEnermy>(Prefabs, "wound", w =>
             {
@@ -323,6 +322,7 @@ public static class Scenes
                 w.ani = w.gameObject.AddComponent<SpriteAnimation>();
                 w.ani._spriteList = Sprites(3);
             }).transform;
+            p.woundOnItem = Make<WoundOnItem>(Prefabs, "hole", w => w.gameObject.AddComponent<SpriteRenderer>()).transform;
         });
         UI<HeadFactory>(null, null, h =>
         {

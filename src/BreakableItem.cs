@@ -3,7 +3,8 @@ using UnityEngine.Events;
 using System.Collections.Generic;
 
 /// <summary>
-/// An item that the player shoots to pieces. Hits lower hp; the hit that takes it to zero hides the
+/// An item that the player shoots to pieces. Hits lower hp, each leaving a WoundOnItem at its point
+/// (PrefabSetting.woundOnItem from the level's pool); the hit that takes it to zero hides the
 /// wounds stuck on it and hideWhenExplodeBegin and plays its frames once as the explosion, raising
 /// onExplodeEvent at frame eventIdx. Enabled again (as from a pool) it is whole with its first hp.
 /// </summary>
@@ -52,6 +53,9 @@ public class BreakableItem : MonoBehaviour
         hp -= power;
         if (hp > 0)
         {
+            Transform wound = GameManager.instance.gamePool.Spawn(GameManager.instance.prefabSetting.woundOnItem);
+            wound.GetComponent<Wound>().born(hit.point, transform);
+            wounds.Add(wound);
             return true;
         }
         for (int i = 0; i < wounds.Count; i++)

@@ -101,11 +101,13 @@ public class GameManager
     private bool _isPlayingBack;
 
     /// <summary>
-    /// Called by the level's ActionSequence once its scene has loaded: shows the title and plays
-    /// the first step.
+    /// Called by the level's ActionSequence once its scene has loaded: takes the bought Slow Time
+    /// and Combo Time, shows the title and plays the first step.
     /// </summary>
     public void startLevel()
     {
+        setting.slowTime = UpgradesSetting.instance.getValueByEnum(UpgradesData.UpgradeType.slowTime);
+        setting.comboBonusTime = (int)UpgradesSetting.instance.getValueByEnum(UpgradesData.UpgradeType.comboTime);
         if (isClearData || !isRandom)
         {
             isClearData = false;

@@ -8,6 +8,7 @@ public class PrefabSetting : MonoBehaviour
 {
     public Transform throwStuff;
     public Transform woundOnEnemy;
+    public Transform woundOnItem;
     public Sprite[] woundSprites;
     public Material whiteScale;
     public Material blackScale;

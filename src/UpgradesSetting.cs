@@ -38,6 +38,14 @@ public class UpgradesSetting
     }
 
     /// <summary>
+    /// The upgrade's value at its bought level.
+    /// </summary>
+    public float getValueByEnum(UpgradesData.UpgradeType type)
+    {
+        return _actionList.Find(d => d.type == type).ValAndPrice[getSettingLevelByEnum(type)].x;
+    }
+
+    /// <summary>
     /// Raises the upgrade one level and returns the new level.
     /// </summary>
     public int upgrade(UpgradesData data)

@@ -199,18 +199,18 @@ public class LevelFlowTests : GameTest
     {
         SuccessView v = Clear(Load("OldShop"));
         Assert.True(v.gameObject.activeSelf);
-        Assert.Equal("2", v.comboTfs[0].text);
+        Assert.Equal("4", v.comboTfs[0].text);
         Assert.Equal("1", v.levelName.text);
         Assert.Equal("500", v.coin.scoreTxt.text);
         Assert.Equal(NumberUtil.numberToTime(PlayerPrefs.GetFloat(Config.CACHE_BEST_TIME + "OldShop"), 2), v.timeTfs[0].text);
-        Assert.Equal(32, PlayerPrefs.GetInt(Config.CACHE_BEST_SCORE + "OldShop"));
-        Assert.Equal(2, PlayerPrefs.GetInt(Config.CACHE_BEST_COMBO + "OldShop"));
+        Assert.Equal(72, PlayerPrefs.GetInt(Config.CACHE_BEST_SCORE + "OldShop"));
+        Assert.Equal(4, PlayerPrefs.GetInt(Config.CACHE_BEST_COMBO + "OldShop"));
         Assert.Equal(2, PlayerPrefs.GetInt(Config.LAST_EASY_LEVEL));
         Assert.Equal(Doc("text11") + "0", v.BestTf.text);
         v.showNext();
         Assert.False(AppLoaderModule.instance.loadingView.gameObject.activeSelf);
         Run(4);
-        Assert.Equal("32", v.scoreTfs[0].text);
+        Assert.Equal("72", v.scoreTfs[0].text);
         Assert.Equal("504", v.coin.scoreTxt.text);
         v.showNext();
         Run(3);
@@ -226,7 +226,7 @@ public class LevelFlowTests : GameTest
         PlayerPrefs.SetFloat(Config.CACHE_BEST_TIME + "OldShop", 1);
         SuccessView v = Clear(Load("OldShop"));
         Assert.Equal(1000, PlayerPrefs.GetInt(Config.CACHE_BEST_SCORE + "OldShop"));
-        Assert.Equal(2, PlayerPrefs.GetInt(Config.CACHE_BEST_COMBO + "OldShop"));
+        Assert.Equal(4, PlayerPrefs.GetInt(Config.CACHE_BEST_COMBO + "OldShop"));
         Assert.Equal(1, PlayerPrefs.GetFloat(Config.CACHE_BEST_TIME + "OldShop"));
         Assert.Equal(Doc("text11") + "1000", v.BestTf.text);
     }

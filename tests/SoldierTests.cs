@@ -244,6 +244,31 @@ public class SoldierTests : GameTest
     }
 
     [Fact]
+    public void BoughtSlowTimeAndComboTimeHoldForTheirUpgradedValuesInALevel()
+    {
+        PlayerPrefs.SetInt("slowTime", 1);
+        PlayerPrefs.SetInt("comboTime", 1);
+        Transform list = List(Scenes.Level(1, 0));
+        Soldier a = Scenes.Soldier(list, new Vector3(-2, 0, 15)), b = Scenes.Soldier(list, new Vector3(2, 0, 15), 3, AttackType.normal, null, Act(Op.pause, 30));
+        Soldier c = Scenes.Soldier(list, new Vector3(0, 0, 15), 3, AttackType.normal, null, Act(Op.pause, 30));
+        a.supply = SupplyType.SLOW;
+        Run(0.6f);
+        a.hurt(3, null);
+        Assert.Contains(HurtInfoModule.instance.hurtRoot.GetComponentsInChildren<Text>(), x => x.text == "12");
+        // The slow time starts as the supply lands (0.5 to 0.9 s), so b dies 3.3 to 3.5 s of level time after a.
+        Run(6.1f);
+        b.hurt(3, null);
+        Run(5.6f);
+        Assert.Equal(GameManager.SLOW_SCALE, Time.timeScale);
+        Run(1.2f);
+        Assert.Equal(1, Time.timeScale);
+        // c too dies 3 to 4 s of level time after b: with the level-0 combo time of 3 s, no kill would add to the combo.
+        c.hurt(3, null);
+        Run(1);
+        Assert.Equal("3", gm.mainUI.successView.comboTfs[0].text);
+    }
+
+    [Fact]
     public void ARandomSupplyResolvesToBulletOrSlow()
     {
         Transform list = List(Scenes.Level(1, 0));
@@ -404,17 +429,29 @@ public class SoldierTests : GameTest
     {
         Scenes.Level(1, 0);
         Run(0.1f);
-        var item = new GameObject("item").AddComponent<SpriteRenderer>();
-        item.sortingOrder = 4;
+        var item = Scenes.Make<BreakableItem>(null, "item", b =>
+        {
+            b.gameObject.AddComponent<SpriteRenderer>().sortingOrder = 4;
+            b.ani = b.gameObject.AddComponent<SpriteAnimation>();
+            b.ani._spriteList = Scenes.Sprites(2);
+        });
+        item.hp = 3;
         item.transform.position = new Vector3(1, 1, 12);
-        Transform w = gm.gamePool.Spawn(Scenes.Make<WoundOnItem>(Scenes.Prefabs, "hole", x => x.gameObject.AddComponent<SpriteRenderer>()).transform);
-        w.GetComponent<Wound>().born(new Vector3(1.2f, 1, 12), item.transform);
-        SpriteRenderer spr = w.GetComponent<SpriteRenderer>();
+        var hit = new RaycastHit { point = new Vector3(1.2f, 1, 12) };
+        Assert.True(item.onAttack(hit, 1));
+        Transform w = item.wounds.Single();
+        SpriteRenderer spr = w.GetComponent<WoundOnItem>().GetComponent<SpriteRenderer>();
         Assert.Same(item.transform, w.parent);
+        Assert.Equal(1.2f, w.position.x, 3);
         Assert.Equal(5, spr.sortingOrder);
         Assert.Contains(spr.sprite, gm.prefabSetting.woundSprites);
         PlayBackRecordModule.instance.playBack();
         Assert.False(w.gameObject.activeSelf);
+        Assert.True(item.onAttack(hit, 1));
+        Transform later = item.wounds.Last();
+        Assert.True(later.gameObject.activeSelf);
+        Assert.True(item.onAttack(hit, 1));
+        Assert.False(later.gameObject.activeSelf);
     }
 
     [Fact]
