@@ -40,7 +40,7 @@ public class LevelFlowTests : GameTest
         var seq = Load("OldShop");
         Run(2);
         Soldier a = Step(seq, 0)[0], b = Step(seq, 0)[1];
-        Transform wound = gm.gamePool.Spawn(Scenes.Make<WoundOnItem>(Scenes.Prefabs, "hole", w => w.gameObject.AddComponent<SpriteRenderer>()).transform);
+        Transform wound = gm.gamePool.Spawn(gm.prefabSetting.woundOnItem);
         wound.GetComponent<Wound>().born(a.transform.position, a.transform);
         b.hurt(99, null);
         Run(1.8f);
