@@ -74,10 +74,10 @@ public class AnalyseView : MonoBehaviour
 		} else {
 			_bounds = new Bounds ();
 			_bounds.extents = new Vector3(_analyseData.size.x*0.5f,_analyseData.size.y*0.5f);
-			// The center is shifted down by one half height, so the analysis box sits from the
+			// The center is raised by one half height, so the analysis box sits from the
 			// base upward.
 			_bounds.center = new Vector3(_sTransform.position.x + _analyseData.centerOffset.x ,
-				_sTransform.position.y -_bounds.extents.y + _analyseData.centerOffset.y,
+				_sTransform.position.y +_bounds.extents.y + _analyseData.centerOffset.y,
 				_sTransform.position.z + _analyseData.centerOffset.z);
 			_analyseStr = _analyseData.analyseTxt;
 		}

@@ -55,6 +55,30 @@ public class BackgroundTimeCount : MonoBehaviour {
         _giftCouter = PlayerPrefs.GetFloat(Config.CACHE_GIFT_COUNTER);
         _videoCounter = PlayerPrefs.GetFloat(Config.CACHE_VIDEO_COUNTER);
         _giftAvailable = PlayerPrefs.GetInt(Config.CACHE_NONE_GIFT) == 0 ? true : false;
+        countAway();
+    }
+
+    /// <summary>
+    /// 切至后台时记录，回到前台时减去在后台的时间
+    /// </summary>
+    public void OnApplicationPause(bool pause) {
+        if(pause) Record();
+        else countAway();
+    }
+
+    /// <summary>
+    /// 从上次记录到现在的真实时间，从各个定时器中减去
+    /// </summary>
+    private void countAway() {
+        string last = PlayerPrefs.GetString(Config.CACHE_LAST_TIME);
+        if(last == string.Empty) {
+            return;
+        }
+        float away = (float)(System.DateTime.UtcNow - new System.DateTime(long.Parse(last))).TotalSeconds;
+        _counter24 -= away;
+        _giftCouter -= away;
+        _videoCounter -= away;
+        Record();
     }
     
     public void Update() {
@@ -107,6 +131,7 @@ public class BackgroundTimeCount : MonoBehaviour {
         PlayerPrefs.SetFloat(Config.CACHE_VIDEO_COUNTER, _videoCounter);
         PlayerPrefs.SetFloat(Config.CACHE_24COUNTER, _counter24);
         PlayerPrefs.SetFloat(Config.CACHE_GIFT_COUNTER, _giftCouter);
+        PlayerPrefs.SetString(Config.CACHE_LAST_TIME, System.DateTime.UtcNow.Ticks.ToString());
     }
 
     public void Record() {
@@ -114,6 +139,7 @@ public class BackgroundTimeCount : MonoBehaviour {
         PlayerPrefs.SetFloat(Config.CACHE_VIDEO_COUNTER, _videoCounter);
         PlayerPrefs.SetFloat(Config.CACHE_24COUNTER, _counter24);
         PlayerPrefs.SetFloat(Config.CACHE_GIFT_COUNTER, _giftCouter);
+        PlayerPrefs.SetString(Config.CACHE_LAST_TIME, System.DateTime.UtcNow.Ticks.ToString());
     }
 
     public static float day = 1 * 24 * 3600;

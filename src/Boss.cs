@@ -51,7 +51,7 @@ public class Boss : Soldier
 
         // Below the loop's break hp, jumps past the next loop end and resumes the sequence after
         // the hit animation.
-        if (_lastLoopIdx > 0 && hp <= actionSequence._actionList[_lastLoopIdx].breakHP)
+        if (_lastLoopIdx >= 0 && hp <= actionSequence._actionList[_lastLoopIdx].breakHP)
         {
             for (int i = _actionIdx; i < actionSequence._actionList.Count; i++)
             {

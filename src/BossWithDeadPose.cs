@@ -31,7 +31,7 @@ public class BossWithDeadPose : Boss
         }
 
         // Faces the side it will walk toward.
-        if (go.position.x > endPosition.x)
+        if (go.localPosition.x > endPosition.x)
         {
             go.localScale = Vector3.one;
         }
@@ -44,12 +44,12 @@ public class BossWithDeadPose : Boss
         playAni(RoleActions.hit, 1, false, obj => 
         {
             playAni(RoleActions.walk, -1);
-            go.DOLocalMove(endPosition, resTime).OnComplete(() => 
+            _endSequence = DOTween.Sequence().Append(go.DOLocalMove(endPosition, resTime).OnComplete(() => 
             {
                 alive = false;
                 go.gameObject.SetActive(false);
                 GameManager.instance.actionContinue();
-            });
+            }));
         });
     }
 

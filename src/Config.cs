@@ -68,6 +68,7 @@ public class Config
     public static string CACHE_VIDEO_COUNTER = "VideoCounter";
     public static string CACHE_GIFT_COUNTER = "giftCounter";
     public static string CACHE_NONE_GIFT = "noneGift";
+    public static string CACHE_LAST_TIME = "lastTime";
     public static string CACHE_MY_COIN = "myCoin";
     public const string CACHE_RANDOWM_OPEN = "randomOpen"; 
     public static JsonData weaponDoc;

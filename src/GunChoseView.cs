@@ -70,6 +70,8 @@ public class GunChoseView : MonoBehaviour,ITimerEvent {
         };
         EventTriggerListener.Get(scroll.gameObject).onDown = (go, eventData) => {
             _valChanged = true;
+            // A new press ends the wait for the glide to settle; its release starts another.
+            TimerManager.instance.removeEventListeners(this);
             // Touching the list stops any snap in progress and hides the actions until the next
             // snap has settled.
             _curTween.Kill();

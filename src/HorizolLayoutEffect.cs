@@ -19,7 +19,7 @@ public class HorizolLayoutEffect : MonoBehaviour {
         int n = 0;
         if(count > maxShowCount)
             count = maxShowCount;
-        count += startIdx;
+        count = Mathf.Min(count + startIdx, transform.childCount);
         float parentOffset = 0;
         if(isCenter)
             parentOffset = ((count - 1) * spacing) * .5f;
@@ -29,7 +29,7 @@ public class HorizolLayoutEffect : MonoBehaviour {
             // Inactive children are skipped and do not take a slot. Where there is room, the range
             // grows by one so another visible child can fill in.
             if (!t.gameObject.activeSelf) {
-                if(count < maxShowCount && count<transform.childCount)
+                if(count<transform.childCount)
                     count++;
                 n++;
                 continue;

@@ -86,9 +86,9 @@ public class HurtInfoModule : MonoBehaviour
     {
         RectTransform supply;
         UnityEngine.Events.UnityAction callBack;
-        // Used directly as anchoredPosition, so screen pixels are treated as anchored units
-        // relative to hurtRoot.
-        initPos = Camera.main.WorldToScreenPoint(worldPos);
+        // Screen pixels turned into UI units measured from the screen centre, as the targets below.
+        initPos = (Vector2)Camera.main.WorldToScreenPoint(worldPos) / common.UIModule.instance.scale
+            - new Vector2(common.UIModule.instance.actualWidth, common.UIModule.instance.actualHeight) * 0.5f;
         // Target positions are measured from the screen centre, so half the UI height reaches the
         // top or bottom edge; with a height of 1080, h is 540 and bullets fly to (400, 450).
         float h = common.UIModule.instance.actualHeight * 0.5f;

@@ -39,6 +39,7 @@ public class RewindView : MonoBehaviour
         content.SetActive(true);
         playBtn.SetActive(false);
         countDown.text = GameManager.instance.setting.rewindCountDown.ToString();
+        _countDownRoutine = null;
         // Starts off-screen to the left and slides in after a one-second delay; taps are ignored
         // and the countdown does not start until the slide finishes.
         bg.anchoredPosition = new Vector2(-1024, 0);
@@ -129,6 +130,7 @@ public class RewindView : MonoBehaviour
             content.SetActive(false);
             playBtn.SetActive(true);
             GameManager.instance.useVideo = true;
+            _countDownRoutine = null;
         }
         else
         {
@@ -139,13 +141,14 @@ public class RewindView : MonoBehaviour
 
     private void stopCounting()
     {
-        StopCoroutine(_countDownRoutine);
+        if (_countDownRoutine != null) StopCoroutine(_countDownRoutine);
     }
 
     private void startCounting()
     {
         // curTime was already decremented past the number on screen, so adding one resumes from
-        // that number.
+        // that number. A countdown still running is stopped first, so only one counts.
+        stopCounting();
         _countDownRoutine =StartCoroutine(count(curTime + 1));
     }
 
@@ -210,7 +213,8 @@ public class RewindView : MonoBehaviour
 
     public void onClickCoinClose()
     {
-        startCounting();
+        // Resumes only a countdown that has started and not ended with a full ad.
+        if (_countDownRoutine != null) startCounting();
     }
 
     public void onClickPlay()

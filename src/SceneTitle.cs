@@ -40,6 +40,14 @@ public class SceneTitle : MonoBehaviour
     {
         gameObject.SetActive(false);
         ani.stop(false);
+        // Hidden while typing: the typing sound stops and the music comes back, as when it ends.
+        if (_audio != null)
+        {
+            _audio.loop = false;
+            GameManager.instance.audioController.stop(_audio);
+            GameManager.instance.audioController.setBgVolume(1, 0.5f);
+            _audio = null;
+        }
     }
 
     public void show(string str)
@@ -100,7 +108,7 @@ public class SceneTitle : MonoBehaviour
             ani.gameObject.SetActive(false);
         });
 
-        AudioSource _audio = GameManager.instance.audioController.customPlay(GameManager.instance.setting.typeAudio);
+        _audio = GameManager.instance.audioController.customPlay(GameManager.instance.setting.typeAudio);
         _audio.loop = true;
         GameManager.instance.audioController.setBgVolume(0.3f, 0f);
 
@@ -214,6 +222,7 @@ public class SceneTitle : MonoBehaviour
         _audio.loop = false;
         GameManager.instance.audioController.stop(_audio);
         GameManager.instance.audioController.setBgVolume(1, 0.5f);
+        _audio = null;
 
         DOTween.To(() => cg.alpha, x => cg.alpha = x, 0, 0.5f)
             .SetDelay(1).OnComplete(() =>

@@ -20,15 +20,18 @@ public class ScoreRolling : MonoBehaviour
 
     public void showScore(int score, bool isAni, int gapScore = 5)
     {
-        // Does nothing while inactive; hide() has already synced the shown value to the target.
+        // While inactive the value is kept and shown at once, with no roll.
         if (!gameObject.activeSelf)
         {
+            _targetScore = _lastScore = score;
+            scoreTxt.text = score.ToString();
             return;
         }
         _targetScore = score;
         _gapScore = gapScore;
 
-        if (isAni && gameObject.activeSelf)
+        // Only a higher target rolls; a lower one is shown at once.
+        if (isAni && gameObject.activeSelf && _targetScore > _lastScore)
         {
             //只有当前没有动画时 播放动画
             if (_curRoutine == null)
@@ -77,7 +80,7 @@ public class ScoreRolling : MonoBehaviour
 
     private IEnumerator scoreAnimation()
     {
-        // Rolls upward only; a lower target ends the loop at once without updating the text.
+        // Rolls upward only; showScore shows a lower target at once.
         while (_lastScore < _targetScore)
         {
             yield return gap;

@@ -48,6 +48,8 @@ public class ScrollCorrect : MonoBehaviour ,common.ITimerEvent
         common.EventTriggerListener.Get(scroll.gameObject).onDown = (go, eventData) =>
         {
             _valChanged = true;
+            // A new press ends the wait for the glide to settle; its release starts another.
+            common.TimerManager.instance.removeEventListeners(this);
 
             _curTween?.Kill();
             _curTween = null;

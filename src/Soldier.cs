@@ -140,6 +140,7 @@ public class Soldier : MonoBehaviour, IPlayBack {
         hp = roleData.hp;
         _actionIdx = 0;
         _lastLoopIdx = -1;
+        foreach (SoldierAction a in actionSequence._actionList) a.loopCount = 0;
         
 
         hideAni();
@@ -207,8 +208,8 @@ public class Soldier : MonoBehaviour, IPlayBack {
 
     protected virtual void playSequence() {
         if (_actionIdx >= actionSequence._actionList.Count) {
-            // Uses > 0, so a loop at action index 0 is treated like no loop and the sequence ends.
-            if(_lastLoopIdx > 0) {
+            // Any loop, the one at action index 0 too, repeats; only -1 ends the sequence.
+            if(_lastLoopIdx >= 0) {
                 _actionIdx = _lastLoopIdx;
             }
             else {
@@ -221,7 +222,7 @@ public class Soldier : MonoBehaviour, IPlayBack {
         }
         _curAction = actionSequence._actionList[_actionIdx];
         // Records the start position so playback can tween back to it.
-        _curAction.initPosition = go.position;
+        _curAction.initPosition = go.localPosition;
         _actionIdx += 1;
         playCurAction();
     }
@@ -505,7 +506,7 @@ public class Soldier : MonoBehaviour, IPlayBack {
             case SoldierAction.operationType.movement:
                 if (_curAction.duration <= 0) {
                     _curTween = null;
-                    go.localPosition = _curAction.endVal;
+                    go.localPosition = _curAction.initPosition;
                     // Recurses into the next earlier step before resetting the head position for
                     // this snap.
                     playBackwards();

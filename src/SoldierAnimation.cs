@@ -123,10 +123,10 @@ public class SoldierAnimation : MonoBehaviour,ITimerEvent
 		_ani.frameRate = (int)_curRange.z;
 		if (onAttack != null)
 		{
-			// When attackFrameIdx is past the clip length it falls back to the clip's last frame;
-			// otherwise it is relative to the clip start, e.g. range x=10 and idx 3 fires on frame
-			// 13.
-			if (_aniData.attackFrameIdx > _curRange.y - _curRange.x)
+			// When attackFrameIdx is unset (-1) or past the clip length it falls back to the clip's
+			// last frame; otherwise it is relative to the clip start, e.g. range x=10 and idx 3 fires
+			// on frame 13.
+			if (_aniData.attackFrameIdx < 0 || _aniData.attackFrameIdx > _curRange.y - _curRange.x)
 			{
 				// 这种情况下传入的idx为有效帧，而不是动画位置的实际帧索引
 				_ani.play (_curRange, loop, backwards, onComplete, (int) _curRange.y, onAttack);

@@ -23,6 +23,7 @@ public class SoldierBar : MonoBehaviour, IHead
     public void refreshHP(float hp)
     {
         bar.tweenVal(hp);
+        _curTween?.Kill();
         // Fades in over 0.5s, then out over 0.5s; _curTween tracks the active step so hide can
         // stop it.
         _curTween = DOTween.To(()=> cg.alpha, (x)=> cg.alpha = x, 1, 0.5f).OnComplete(()=>

@@ -20,7 +20,7 @@ public class SoldierSpriteData : MonoBehaviour
 	public Vector3 attack2 = initData;
 	public Vector3 call = initData;
 	/// <summary>
-	/// -1 means the attack frame follows the rule in SoldierAnimation.play.
+	/// -1 means the attack fires on the clip's last frame, as SoldierAnimation.play rules.
 	/// </summary>
 	public int attackFrameIdx = -1;
 	static private Vector3 initData = new Vector3(0, 0, 8);

@@ -238,12 +238,18 @@ public class BossTests : GameTest
         Assert.NotEqual(new Vector3(0, 0, 5), Camera.main.transform.position);
         var shiny = rb.hitPartList[0].shinyPart;
         bool flashed = false;
+        float boxY = 0, baseY = 0;
         while (Time.timeScale == 0)
         {
             EngineHost.Step();
             flashed |= shiny.material == GameManager.instance.prefabSetting.whiteScale;
+            if (!Scan.anylayseBox.gameObject.activeSelf || boxY != 0) continue;
+            boxY = Scan.anylayseBox.anchoredPosition.y;
+            baseY = Camera.main.WorldToScreenPoint(rb.transform.position + new Vector3(0, 1.5f, 0)).y / common.UIModule.instance.scale;
         }
         Assert.True(flashed);
+        // The box rises from the boss's feet: its centre is half its height (3) above them.
+        Assert.Equal(baseY, boxY, 2);
         Assert.Equal(common.DataManager.instance.doc["text110"].ToString(), Scan.content.text);
         Assert.Equal(new Vector3(0, 0, 5), Camera.main.transform.position);
     }

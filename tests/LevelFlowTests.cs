@@ -87,6 +87,11 @@ public class LevelFlowTests : GameTest
         Assert.False(rewind.content.activeSelf);
         Assert.True(rewind.playBtn.activeSelf);
         Assert.True(gm.useVideo);
+        // After the full video the coin shop comes and goes with no countdown left to end the panel.
+        rewind.onClickCoin();
+        rewind.coinView.onClickClose();
+        Run(11);
+        Assert.True(rewind.gameObject.activeSelf);
         rewind.onClickPlay();
         Assert.False(rewind.gameObject.activeSelf);
         Run(8.5f);
@@ -104,7 +109,11 @@ public class LevelFlowTests : GameTest
         Run(3.8f);
         rewind.onClickUseCoin();
         Assert.False(PopUpBox.instance.gameObject.activeSelf);
-        Run(2.6f);
+        // The coin shop, open while the panel slides in, starts no countdown of its own on closing.
+        rewind.onClickCoin();
+        Run(0.6f);
+        rewind.coinView.onClickClose();
+        Run(2);
         rewind.onClickUseCoin();
         Assert.True(PopUpBox.instance.gameObject.activeSelf);
         Assert.Equal(Doc("text24"), PopUpBox.instance.proText.text);

@@ -18,6 +18,17 @@ public class ShopTests : GameTest
         Run(1);
     }
 
+    // Flicks by dx over four frames, then presses again in the glide and holds still for 2 s.
+    static void FlickAndHold(GameObject go, float dx)
+    {
+        Pointer.Down(go);
+        for (int i = 0; i < 4; i++) { Pointer.Drag(go, new Vector2(dx / 4, 0)); EngineHost.Step(); }
+        Pointer.Up(go);
+        EngineHost.Step();
+        Pointer.Down(go);
+        Run(2);
+    }
+
     static GunChoseView Gallery()
     {
         var v = EngineHost.Create<GunChoseView>();
@@ -72,6 +83,12 @@ public class ShopTests : GameTest
         Assert.Equal(1, GameManager.instance.gunSetting.equipedGunId);
         Assert.False(v.chooseBtn.activeSelf);
 
+        // Pressed again in the glide and held still, the gallery waits for the release to snap.
+        FlickAndHold(v.scroll.gameObject, -40);
+        Assert.True(v.scroll.content.anchoredPosition.x > -900);
+        Pointer.Up(v.scroll.gameObject);
+        Run(1);
+        Assert.Equal(-1024, v.scroll.content.anchoredPosition.x, 1);
         Swipe(v.scroll.gameObject, -500);
         Assert.Equal("AK", v.gunName.text);
         v.onClickBuy();
@@ -145,6 +162,12 @@ public class ShopTests : GameTest
         Swipe(v.scroll.scroll.gameObject, -1500);
         Assert.Equal(-600, v.scroll.scroll.content.anchoredPosition.x, 1);
         Assert.Equal("Combo Time", v.title.text);
+        // Pressed again in the glide and held still, the view waits for the release to snap.
+        FlickAndHold(v.scroll.scroll.gameObject, 40);
+        Assert.True(v.scroll.scroll.content.anchoredPosition.x > -450);
+        Pointer.Up(v.scroll.scroll.gameObject);
+        Run(1);
+        Assert.Equal(-300, v.scroll.scroll.content.anchoredPosition.x, 1);
         Restart();
         Scenes.Basics();
         Assert.Equal(1, UpgradesSetting.instance.getSettingLevelByEnum(UpgradesData.UpgradeType.bullet));
@@ -327,7 +350,7 @@ public class ShopTests : GameTest
         s.onGift();
         EngineHost.Run(100, 10);
         Restart();
-        Scenes.Basics();
+        s = Scenes.Basics();
         var t = BackgroundTimeCount.instance;
         Assert.Equal(2, t.videoAvailableTime);
         Assert.Equal(200, t.videoCounter, 0);
@@ -338,5 +361,20 @@ public class ShopTests : GameTest
         Assert.Equal(3, t.videoAvailableTime);
         Assert.True(t.giftAvailable);
         Assert.True(t.videoCounter <= 0);
+
+        // A day away counts too, in the background or closed.
+        void Away() => PlayerPrefs.SetString(Config.CACHE_LAST_TIME, System.DateTime.UtcNow.AddSeconds(-BackgroundTimeCount.day).Ticks.ToString());
+        Assert.True(s.onGift());
+        t.OnApplicationPause(true);
+        Away();
+        t.OnApplicationPause(false);
+        EngineHost.Step();
+        Assert.True(t.giftAvailable);
+        Assert.True(s.onGift());
+        Restart();
+        Away();
+        Scenes.Basics();
+        EngineHost.Step();
+        Assert.True(BackgroundTimeCount.instance.giftAvailable);
     }
 }

@@ -54,9 +54,12 @@ public class SoldierTests : GameTest
         Assert.Equal(RoleActions.walk, s.ani.curAction);
         Assert.True(s.actionSequence._actionList[0].loopCount >= 3);
         s.hurt(2, null);
-        Run(2);
-        Assert.Equal(-3, s.transform.localPosition.x, 3);
-        Assert.Equal(RoleActions.idle, s.ani.curAction);
+        float least = 0;
+        for (int i = 0; i < 120; i++) { EngineHost.Step(); least = Mathf.Min(least, s.transform.localPosition.x); }
+        Assert.Equal(-3, least, 3);
+        // The end of the list goes back to the loop, at index 0 here: the soldier walks it again.
+        Assert.True(s.transform.localPosition.x > -3);
+        Assert.Equal(RoleActions.walk, s.ani.curAction);
     }
 
     [Fact]
@@ -84,6 +87,19 @@ public class SoldierTests : GameTest
         UnityEngine.EventSystems.Pointer.Tap(At(near) - new Vector3(0, 200, 0));
         Assert.Equal(10, far.hp);
         Assert.Empty(HurtInfoModule.instance.hurtRoot.GetComponentsInChildren<HurtText>());
+    }
+
+    [Fact]
+    public void PlaybackWalksASoldierBackToWhereItStartedInAMovedParent()
+    {
+        Transform list = List(Scenes.Level(1, 0));
+        list.localPosition = new Vector3(4, 0, 0);
+        Soldier s = Scenes.Soldier(list, new Vector3(0, 0, 15), 3, AttackType.normal, null, Act(Op.movement, 0.5f, 1));
+        Run(1.2f);
+        Assert.Equal(1, s.transform.localPosition.x, 3);
+        s.playBack();
+        Run(0.6f);
+        Assert.Equal(0, s.transform.localPosition.x, 3);
     }
 
     [Fact]
@@ -230,6 +246,9 @@ public class SoldierTests : GameTest
         Text[] flying = root.GetComponentsInChildren<CanvasGroup>().Select(g => g.GetComponent<Text>()).Where(x => x != null).ToArray();
         int max = gm.gunSetting.getGunById(gm.gunSetting.equipedGunId).totalBullet;
         Assert.Equal(new[] { max.ToString(), "10" }, flying.Select(x => x.text));
+        // Each starts at its soldier's head, in UI units from the screen's centre.
+        Vector2 head = (Vector2)Camera.main.WorldToScreenPoint(b.getHeadPos()) / common.UIModule.instance.scale - new Vector2(W, H) * 0.5f;
+        Assert.Equal(head, flying[0].rectTransform.anchoredPosition);
         Run(0.5f);
         Assert.Equal(0, gm.bullets);
         Assert.Equal(1, Time.timeScale);
@@ -281,11 +300,14 @@ public class SoldierTests : GameTest
         Assert.Contains(s, x => x.supply == SupplyType.SLOW);
     }
 
-    [Fact]
-    public void AnAttackFrameHitsThePlayerAndTheSoldiersStop()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(-1)] // unset: the clip's last frame, the 2nd here too
+    public void AnAttackFrameHitsThePlayerAndTheSoldiersStop(int attackFrameIdx)
     {
         ActionSequence seq = Scenes.Level(1, 2);
-        Soldier[] s = List(seq).GetComponentsInChildren<Soldier>();
+        Soldier[] s = List(seq).GetComponentsInChildren<Soldier>(true);
+        foreach (Soldier x in s) x.datas.GetComponent<SoldierSpriteData>().attackFrameIdx = attackFrameIdx;
         Run(3.55f);
         Assert.False(RewindOpen);
         Run(0.2f);

@@ -108,6 +108,18 @@ public class WidgetTests : GameTest
         Assert.Equal(1f, audio.bgMusic.volume);
     }
 
+    [Fact]
+    public void SceneTitleHiddenWhileTypingStopsItsSoundAndGivesTheMusicBack()
+    {
+        SceneTitle title = StartLevel(Level.Normal, 1);
+        for (int i = 0; i < 10; i++) EngineHost.Step();
+        AudioSource typing = GameManager.instance.gamePool.GetComponentsInChildren<AudioSource>().Single(a => a.loop);
+        title.hide();
+        Run(0.6f);
+        Assert.False(typing.isPlaying || typing.gameObject.activeSelf);
+        Assert.Equal(1f, GameManager.instance.audioController.bgMusic.volume);
+    }
+
     [Theory]
     [InlineData(Level.Easy, 0, "Level 0")]
     [InlineData(Level.Easy, 2, "Level 2")]
@@ -222,6 +234,8 @@ public class WidgetTests : GameTest
         Assert.Equal("15", score.scoreTxt.text);
         Run(0.2f);
         Assert.Equal(("30", 30), (score.scoreTxt.text, score.targetScore));
+        score.showScore(20, true);
+        Assert.Equal(("20", 20), (score.scoreTxt.text, score.targetScore));
     }
 
     [Fact]
@@ -236,11 +250,11 @@ public class WidgetTests : GameTest
         score.showScore(50, true);
         score.hide();
         Assert.Equal("50", score.scoreTxt.text);
-        score.showScore(80, false);
-        Assert.Equal(("50", 50), (score.scoreTxt.text, score.targetScore));
+        score.addScore(30, true);
+        Assert.Equal(("80", 80), (score.scoreTxt.text, score.targetScore));
         score.show();
         score.addScore(1, false);
-        Assert.Equal("51", score.scoreTxt.text);
+        Assert.Equal("81", score.scoreTxt.text);
     }
 
     [Fact]
@@ -289,5 +303,9 @@ public class WidgetTests : GameTest
         Assert.Equal(new Vector2(0, 7), items[2].anchoredPosition);
         Assert.Equal(1f, items[2].GetComponent<CanvasGroup>().alpha);
         Assert.Null(items[1].GetComponent<CanvasGroup>());
+        // From startIdx 1, only the children that are there are laid out.
+        layout.startIdx = 1;
+        layout.refreshList();
+        Assert.Equal(new Vector2(50, 7), items[2].anchoredPosition);
     }
 }
