@@ -14,7 +14,7 @@ public class GunChoseView : MonoBehaviour,ITimerEvent {
     public Text[] title;
     public List<Image> guns;
     public Image imgType;
-    public ScrollRect52 scroll;
+    public ScrollRect scroll;
     public GameObject shiny;
     public UnityAction onClickClose;
     public Text description;

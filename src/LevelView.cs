@@ -17,7 +17,7 @@ public class LevelView : MonoBehaviour
 
     public GameObject before;
     public GameObject next;
-    public ScrollRect52 scrollRect;
+    public ScrollRect scrollRect;
 
     Coroutine _curMove;
     List<SceneUnit> _datas;

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 /// </summary>
 public class ScrollCorrect : MonoBehaviour ,common.ITimerEvent
 {
-    public ScrollRect52 scroll;
+    public UnityEngine.UI.ScrollRect scroll;
     public float maxWidth = 1024;//最大宽度
     public float space = 300; //间隔
     private float halfSpace;
