@@ -72,7 +72,7 @@ public class Config
     public static string CACHE_MY_COIN = "myCoin";
     public const string CACHE_RANDOWM_OPEN = "randomOpen"; 
     public static JsonData weaponDoc;
-    public static string LANGUAGE_PATH = "LocalizeLanguage.";
+    public static string LANGUAGE_PATH = "LocalizeLanguage";
     public static string PATH_DOC = "https://cdn.example/soldier/doc_test/"; //doc路径
     public static Vector3 TOWARDS_RIGHT_SCALE = new Vector3(-1, 1, 1);
 
