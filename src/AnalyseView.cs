@@ -53,7 +53,7 @@ public class AnalyseView : MonoBehaviour
 		_player.DOMove (pos, 1).SetUpdate(true).OnComplete (() => {
 			firstMoveComplete();
 		});
-		base.transform.GetComponent<RectTransform> ().sizeDelta = new Vector2 (
+		transform.GetComponent<RectTransform> ().sizeDelta = new Vector2 (
 			UIModule.instance.actualWidth, UIModule.instance.actualHeight);
 	}
 
@@ -227,9 +227,8 @@ public class AnalyseView : MonoBehaviour
 
 		yield return new WaitForSeconds(1 * Time.timeScale);
 		// 镜头回退
-		Vector3 s = actualPos;
 		group.alpha = 0;
-		_player.DOMove(s, 0.5f).SetUpdate(true).OnComplete(() => {
+		_player.DOMove(actualPos, 0.5f).SetUpdate(true).OnComplete(() => {
 			hide();
 		});
 	}

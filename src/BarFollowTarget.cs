@@ -35,7 +35,7 @@ public class BarFollowTarget : MonoBehaviour,ITimerEvent
         TimerManager.instance.removeEventListeners(this);
         // Returns the bar to the pool after leaving the timer so the pooled object gets no
         // updates.
-        GameManager.instance.gamePool.Despawn(base.transform);
+        GameManager.instance.gamePool.Despawn(transform);
     }
 
     void OnDestroy()

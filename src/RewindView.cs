@@ -50,8 +50,8 @@ public class RewindView : MonoBehaviour
                     _touchable = true;
                 });
         coin.showScore(GameManager.instance.setting.myCoin, false, 10);
-        coinView.onClose = new Action(onClickCoinClose);
-        GameManager.instance.setting.onCoinChange = new Action<int>(onCoinChange);
+        coinView.onClose = onClickCoinClose;
+        GameManager.instance.setting.onCoinChange = onCoinChange;
 
         // Cost doubles with each continue already used: with rewindConsume 50 and rewindTime 2 the
         // label reads 200.

@@ -50,7 +50,7 @@ public class SoldierStateMachine : MonoBehaviour
 	{
 		if (actionAndHandler.TryGetValue(act, out _onComplete) && _onComplete != null)
 		{
-			_onComplete(base.gameObject);
+			_onComplete(gameObject);
 		}
 	}
 	public void onAttack()
@@ -62,10 +62,10 @@ public class SoldierStateMachine : MonoBehaviour
 	}
 	public void hide()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 	public void show()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 }
