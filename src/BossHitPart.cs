@@ -139,9 +139,9 @@ public class BossHitPart : MonoBehaviour
     }
 
     WaitForSeconds waitShiny = new WaitForSeconds(0.1f);
-    IEnumerator hitShiny(int num)
+    IEnumerator hitShiny(int flashCount)
     {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < flashCount; i++)
         {
             shinyPart.material = GameManager.instance.prefabSetting.whiteScale;
             // Each half-flash lasts 0.05 s times the time scale, in scaled time, e.g. 0.1 s per

@@ -22,7 +22,7 @@ public class SceneTitle : MonoBehaviour
     public ImageAnimation ani2;
     public CanvasGroup cg;
 
-    WaitForSeconds oneSec = new WaitForSeconds(0.01f);
+    WaitForSeconds stepWait = new WaitForSeconds(0.01f);
     /// <summary>
     /// Estimated elapsed time, advanced by 0.01 per frame step rather than measured.
     /// </summary>
@@ -115,7 +115,7 @@ public class SceneTitle : MonoBehaviour
         bool isBreak = false;
         while (true)
         {
-            yield return oneSec;
+            yield return stepWait;
             tempSb.Length = 0;
             for (int i = 0; i < _str.Length; i++)
             {
@@ -183,7 +183,7 @@ public class SceneTitle : MonoBehaviour
 
         while (true)
         {
-            yield return oneSec;
+            yield return stepWait;
             tempSb.Length = 0;
             for (int i = 0; i < _str.Length; i++)
             {

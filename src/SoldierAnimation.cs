@@ -28,7 +28,7 @@ public class SoldierAnimation : MonoBehaviour,ITimerEvent
 	{
 		get
 		{
-			return _curEnum;
+			return _curAction;
 		}
 	}
 	public Vector3 curRange
@@ -54,7 +54,7 @@ public class SoldierAnimation : MonoBehaviour,ITimerEvent
 	SoldierSpriteData _aniData;
 	SpriteAnimation _ani;
 	SpriteRenderer _spr;
-	RoleActions _curEnum;
+	RoleActions _curAction;
 	Tweener _curTween;
 	int _attackCount;
 	Vector3 _curRange;
@@ -67,20 +67,20 @@ public class SoldierAnimation : MonoBehaviour,ITimerEvent
 	/// </summary>
 	public void init(SoldierSpriteData data)
 	{
-		go = base.transform;
+		go = transform;
 		if (reflection)
 			reflectionGo = reflection.transform;
 		if (_spr == null)
-			_spr = base.gameObject.GetComponent<SpriteRenderer>();
+			_spr = gameObject.GetComponent<SpriteRenderer>();
 		if (_spr == null)
-			_spr = base.gameObject.AddComponent<SpriteRenderer>();
+			_spr = gameObject.AddComponent<SpriteRenderer>();
 		if (_ani == null)
 		{
-			_ani = base.gameObject.GetComponent<SpriteAnimation>();
+			_ani = gameObject.GetComponent<SpriteAnimation>();
 		}
 		if (_ani == null)
 		{
-			_ani = base.gameObject.AddComponent<SpriteAnimation>();
+			_ani = gameObject.AddComponent<SpriteAnimation>();
 		}
 		this._aniData = data;
 		_actionRange = new Dictionary<RoleActions, Vector3>();
@@ -105,7 +105,7 @@ public class SoldierAnimation : MonoBehaviour,ITimerEvent
 		// Only the x, y and z of the looked-up range are copied over this default, so starting
 		// from idle just seeds the vector.
 		_curRange = _aniData.idle;
-		_curEnum = a;
+		_curAction = a;
 		curPosture = a;
 		// A missing action is only printed; the indexer below still throws KeyNotFoundException
 		// for it.

@@ -60,19 +60,19 @@ public class SoldierData:MonoBehaviour
 	/// hp is copied only when isCopyBlood is true; isBoss, weakPoint and analyseTxt are never
 	/// copied.
 	/// </summary>
-	public void copy(SoldierData ac, bool isCopyBlood = false)
+	public void copy(SoldierData other, bool isCopyBlood = false)
 	{
 		if (isCopyBlood)
 		{
-			this.hp = ac.hp;
+			this.hp = other.hp;
 		}
-		curType = ac.curType;
-		stuff = ac.stuff;
-		this.isHostage = ac.isHostage;
-		this.showAudio = ac.showAudio;
-		this._callingList = ac.callingList;
-		this.attackAudio = ac.attackAudio;
-		this.hitAudio = ac.hitAudio;
+		curType = other.curType;
+		stuff = other.stuff;
+		this.isHostage = other.isHostage;
+		this.showAudio = other.showAudio;
+		this._callingList = other.callingList;
+		this.attackAudio = other.attackAudio;
+		this.hitAudio = other.hitAudio;
 	}
 	[SerializeField]
 	Transform _callingList;

@@ -27,7 +27,7 @@ namespace UnityEngine
             object r = null;
             try { r = m.Invoke(c, null); }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-            if (r is IEnumerator e2) c.StartCoroutine(e2);
+            if (r is IEnumerator routine) c.StartCoroutine(routine);
         }
 
         internal static void Attach(GameObject go, Component c)
