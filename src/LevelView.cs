@@ -56,15 +56,15 @@ public class LevelView : MonoBehaviour
         switch (dif)
         {
             case Level.Easy:
-                lastLevel = PlayerPrefs.GetInt("lastEasyLevel");
+                lastLevel = PlayerPrefs.GetInt(Config.LAST_EASY_LEVEL);
                 _datas = SceneSetting.instance.easyList;
                 break;
             case Level.Normal:
-                lastLevel = PlayerPrefs.GetInt("lastNormalLevel");
+                lastLevel = PlayerPrefs.GetInt(Config.LAST_NORMAL_LEVEL);
                 _datas = SceneSetting.instance.normalList;
                 break;
             default:
-                lastLevel = PlayerPrefs.GetInt("lastHardLevel");
+                lastLevel = PlayerPrefs.GetInt(Config.LAST_HARD_LEVEL);
                 _datas = SceneSetting.instance.hardList;
                 break;
         }

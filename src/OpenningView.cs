@@ -134,7 +134,7 @@ public class OpenningView : MonoBehaviour ,ITimerEvent
 	{
 		// PlayerPrefs.GetInt returns 0 for a missing key, so a player with no saved value goes
 		// straight into the first easy level and skips the menus.
-		if (PlayerPrefs.GetInt ("lastEasyLevel") == 0)
+		if (PlayerPrefs.GetInt (Config.LAST_EASY_LEVEL) == 0)
 		{
         	SceneSetting.instance.setCurLevel (0,0);
 			AppLoaderModule.instance.loadScene (SceneSetting.instance.easyList [0].sceneName);

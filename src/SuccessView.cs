@@ -122,7 +122,7 @@ public class SuccessView : MonoBehaviour {
 		// An empty next-scene name returns to the opening scene.
 		if(_nextSceneName == string.Empty)
 		{
-			AppLoaderModule.instance.loadScene("Openning");
+			AppLoaderModule.instance.loadScene(Config.SceneName.Openning.ToString());
 		}
 		else
 		{

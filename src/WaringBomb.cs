@@ -35,7 +35,7 @@ public class WaringBomb : BreakableItem
         }
 
         go.localScale = Vector3.one;
-        go.localRotation = new Quaternion(0, 0, 0, 1);
+        go.localRotation = Quaternion.identity;
         go.localPosition = initPos;
         col.enabled = false;
 
