@@ -30,10 +30,6 @@ public class RandomBoss : SoldierWithStateMachine {
 		}
 			
 		if (roleData == null) {
-            if (datas == null) {
-                datas = null;
-                
-            }
             roleData = go.gameObject.AddComponent<SoldierData>();
             roleData.copy(datas.GetComponent<SoldierData>(), true);
         }

@@ -7,7 +7,6 @@ public class ShopTests : GameTest
 {
     static string Doc(int n) => common.DataManager.instance.doc["text" + n].ToString();
 
-    // A new run of the program on the same PlayerPrefs file.
     // Press, drag by dx over four frames, hold still, release and let it settle.
     static void Swipe(GameObject go, float dx)
     {
